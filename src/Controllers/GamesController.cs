@@ -1,4 +1,3 @@
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.AspNet.Identity;
 using System;
 using System.Collections.Generic;

@@ -8,6 +8,447 @@ namespace ZenmeTix.Migrations
     {
         private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(Initial));
 
+        public override void Up()
+        {
+            this.CreateTable(
+                "dbo.AgeRestrictions",
+                c => new
+                    {
+                        AgeRestrictionID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.AgeRestrictionID);
+            
+            this.CreateTable(
+                "dbo.Articles",
+                c => new
+                    {
+                        ArticleID = c.Int(nullable: false, identity: true),
+                        Title = c.String(nullable: false, maxLength: 2147483647),
+                        Annotation = c.String(maxLength: 2147483647),
+                        Body = c.String(maxLength: 2147483647),
+                        Date_Created = c.DateTime(nullable: false),
+                        Date_Published = c.DateTime(),
+                        ReviewOfGame_GameID = c.Int(),
+                    })
+                .PrimaryKey(t => t.ArticleID)
+                .ForeignKey("dbo.Games", t => t.ReviewOfGame_GameID)
+                .Index(t => t.ReviewOfGame_GameID);
+            
+            this.CreateTable(
+                "dbo.ArticleTags",
+                c => new
+                    {
+                        ArticleTagID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.ArticleTagID);
+            
+            this.CreateTable(
+                "dbo.AspNetUsers",
+                c => new
+                    {
+                        Id = c.String(nullable: false, maxLength: 128),
+                        RealName = c.String(maxLength: 2147483647),
+                        Cash = c.Int(nullable: false),
+                        Born = c.DateTime(),
+                        Sex = c.Boolean(),
+                        City = c.String(maxLength: 2147483647),
+                        Facebook = c.String(maxLength: 2147483647),
+                        Twitter = c.String(maxLength: 2147483647),
+                        Xbox = c.String(maxLength: 2147483647),
+                        Playstation = c.String(maxLength: 2147483647),
+                        Steam = c.String(maxLength: 2147483647),
+                        ShowMail = c.Boolean(nullable: false),
+                        ProfileContent = c.String(maxLength: 2147483647),
+                        hasImage = c.Boolean(nullable: false),
+                        UserName = c.String(nullable: false, maxLength: 256),
+                        Email = c.String(maxLength: 256),
+                        PasswordHash = c.String(maxLength: 2147483647),
+                        SecurityStamp = c.String(maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.Id)
+                .Index(t => t.UserName, unique: true, name: "UserNameIndex");
+            
+            this.CreateTable(
+                "dbo.Biographers",
+                c => new
+                    {
+                        BiographerID = c.Int(nullable: false, identity: true),
+                        UserID = c.String(nullable: false, maxLength: 128),
+                        CompanyID = c.Int(nullable: false),
+                        Text = c.String(nullable: false, maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.BiographerID)
+                .ForeignKey("dbo.Companies", t => t.CompanyID, cascadeDelete: true)
+                .ForeignKey("dbo.AspNetUsers", t => t.UserID, cascadeDelete: true)
+                .Index(t => t.UserID)
+                .Index(t => t.CompanyID);
+            
+            this.CreateTable(
+                "dbo.Companies",
+                c => new
+                    {
+                        CompanyID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                        Homepage = c.String(maxLength: 2147483647),
+                        Description = c.String(maxLength: 2147483647),
+                        DateAdded = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.CompanyID);
+            
+            this.CreateTable(
+                "dbo.Games",
+                c => new
+                    {
+                        GameID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                        NameCz = c.String(nullable: false, maxLength: 2147483647),
+                        DateCreated = c.DateTime(nullable: false),
+                        DatePublishing = c.DateTime(),
+                        AgeRestrictionID = c.Int(),
+                        Singleplayer = c.Boolean(nullable: false),
+                        Multiplayer = c.Boolean(nullable: false),
+                        Coop = c.Boolean(nullable: false),
+                        CzechLocalization = c.Boolean(nullable: false),
+                        TotalRating = c.Double(nullable: false),
+                        PublisherID = c.Int(nullable: false),
+                        DeveloperID = c.Int(nullable: false),
+                        Homepage = c.String(maxLength: 2147483647),
+                        MinimalHardware = c.String(maxLength: 2147483647),
+                        SelectedPlotID = c.Int(),
+                        DLCOfGameID = c.Int(),
+                        hasImage = c.Boolean(nullable: false),
+                        SelectedPlot_PlotID = c.Int(),
+                    })
+                .PrimaryKey(t => t.GameID)
+                .ForeignKey("dbo.AgeRestrictions", t => t.AgeRestrictionID)
+                .ForeignKey("dbo.Companies", t => t.DeveloperID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.DLCOfGameID)
+                .ForeignKey("dbo.Companies", t => t.PublisherID, cascadeDelete: true)
+                .ForeignKey("dbo.Plots", t => t.SelectedPlot_PlotID)
+                .Index(t => t.AgeRestrictionID)
+                .Index(t => t.PublisherID)
+                .Index(t => t.DeveloperID)
+                .Index(t => t.DLCOfGameID)
+                .Index(t => t.SelectedPlot_PlotID);
+            
+            this.CreateTable(
+                "dbo.GameTags",
+                c => new
+                    {
+                        GameTagID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.GameTagID);
+            
+            this.CreateTable(
+                "dbo.Genres",
+                c => new
+                    {
+                        GenreID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.GenreID);
+            
+            this.CreateTable(
+                "dbo.Interestings",
+                c => new
+                    {
+                        InterestingID = c.Int(nullable: false, identity: true),
+                        GameID = c.Int(nullable: false),
+                        AuthorID = c.String(nullable: false, maxLength: 128),
+                        Text = c.String(nullable: false, maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.InterestingID)
+                .ForeignKey("dbo.AspNetUsers", t => t.AuthorID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.GameID, cascadeDelete: true)
+                .Index(t => t.GameID)
+                .Index(t => t.AuthorID);
+            
+            this.CreateTable(
+                "dbo.Platforms",
+                c => new
+                    {
+                        PlatformID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.PlatformID);
+            
+            this.CreateTable(
+                "dbo.Plots",
+                c => new
+                    {
+                        PlotID = c.Int(nullable: false, identity: true),
+                        GameID = c.Int(nullable: false),
+                        AuthorID = c.String(nullable: false, maxLength: 128),
+                        Text = c.String(nullable: false, maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.PlotID)
+                .ForeignKey("dbo.AspNetUsers", t => t.AuthorID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.GameID, cascadeDelete: true)
+                .Index(t => t.GameID)
+                .Index(t => t.AuthorID);
+            
+            this.CreateTable(
+                "dbo.Ratings",
+                c => new
+                    {
+                        RatingID = c.Int(nullable: false, identity: true),
+                        GameID = c.Int(nullable: false),
+                        UserID = c.String(nullable: false, maxLength: 128),
+                        Rate = c.Int(nullable: false),
+                        Commentary = c.String(maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.RatingID)
+                .ForeignKey("dbo.Games", t => t.GameID, cascadeDelete: true)
+                .ForeignKey("dbo.AspNetUsers", t => t.UserID, cascadeDelete: true)
+                .Index(t => t.GameID)
+                .Index(t => t.UserID);
+            
+            this.CreateTable(
+                "dbo.Screenshots",
+                c => new
+                    {
+                        ScreenshotID = c.Int(nullable: false, identity: true),
+                        Title = c.String(maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                        Game_GameID = c.Int(),
+                    })
+                .PrimaryKey(t => t.ScreenshotID)
+                .ForeignKey("dbo.Games", t => t.Game_GameID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.Videos",
+                c => new
+                    {
+                        VideoID = c.Int(nullable: false, identity: true),
+                        Title = c.String(nullable: false, maxLength: 2147483647),
+                        Link = c.String(nullable: false, maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                        Game_GameID = c.Int(),
+                    })
+                .PrimaryKey(t => t.VideoID)
+                .ForeignKey("dbo.Games", t => t.Game_GameID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.Visits",
+                c => new
+                    {
+                        VisitID = c.Int(nullable: false, identity: true),
+                        Date = c.DateTime(nullable: false),
+                        Game_GameID = c.Int(),
+                    })
+                .PrimaryKey(t => t.VisitID)
+                .ForeignKey("dbo.Games", t => t.Game_GameID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.AspNetUserClaims",
+                c => new
+                    {
+                        Id = c.Int(nullable: false, identity: true),
+                        UserId = c.String(nullable: false, maxLength: 128),
+                        ClaimType = c.String(maxLength: 2147483647),
+                        ClaimValue = c.String(maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.Id)
+                .ForeignKey("dbo.AspNetUsers", t => t.UserId, cascadeDelete: true)
+                .Index(t => t.UserId);
+            
+            this.CreateTable(
+                "dbo.AspNetUserLogins",
+                c => new
+                    {
+                        LoginProvider = c.String(nullable: false, maxLength: 128),
+                        ProviderKey = c.String(nullable: false, maxLength: 128),
+                        UserId = c.String(nullable: false, maxLength: 128),
+                    })
+                .PrimaryKey(t => new { t.LoginProvider, t.ProviderKey, t.UserId })
+                .ForeignKey("dbo.AspNetUsers", t => t.UserId, cascadeDelete: true)
+                .Index(t => t.UserId);
+            
+            this.CreateTable(
+                "dbo.AspNetUserRoles",
+                c => new
+                    {
+                        UserId = c.String(nullable: false, maxLength: 128),
+                        RoleId = c.String(nullable: false, maxLength: 128),
+                    })
+                .PrimaryKey(t => new { t.UserId, t.RoleId })
+                .ForeignKey("dbo.AspNetUsers", t => t.UserId, cascadeDelete: true)
+                .ForeignKey("dbo.AspNetRoles", t => t.RoleId, cascadeDelete: true)
+                .Index(t => t.UserId)
+                .Index(t => t.RoleId);
+            
+            this.CreateTable(
+                "dbo.Events",
+                c => new
+                    {
+                        EventID = c.Int(nullable: false, identity: true),
+                        Name = c.String(nullable: false, maxLength: 2147483647),
+                        Description = c.String(maxLength: 2147483647),
+                        Date = c.DateTime(),
+                        DateAdded = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.EventID);
+            
+            this.CreateTable(
+                "dbo.Pages",
+                c => new
+                    {
+                        PageID = c.Int(nullable: false, identity: true),
+                        Title = c.String(nullable: false, maxLength: 2147483647),
+                        Text = c.String(maxLength: 2147483647),
+                    })
+                .PrimaryKey(t => t.PageID);
+            
+            this.CreateTable(
+                "dbo.AspNetRoles",
+                c => new
+                    {
+                        Id = c.String(nullable: false, maxLength: 128),
+                        Name = c.String(nullable: false, maxLength: 256),
+                    })
+                .PrimaryKey(t => t.Id)
+                .Index(t => t.Name, unique: true, name: "RoleNameIndex");
+            
+            this.CreateTable(
+                "dbo.TopNews",
+                c => new
+                    {
+                        TopNewsID = c.Int(nullable: false, identity: true),
+                        Title = c.String(nullable: false, maxLength: 2147483647),
+                        Link = c.String(nullable: false, maxLength: 2147483647),
+                        Date = c.DateTime(nullable: false),
+                    })
+                .PrimaryKey(t => t.TopNewsID);
+            
+            this.CreateTable(
+                "dbo.ArticleArticleTags",
+                c => new
+                    {
+                        Article_ArticleID = c.Int(nullable: false),
+                        ArticleTag_ArticleTagID = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.Article_ArticleID, t.ArticleTag_ArticleTagID })
+                .ForeignKey("dbo.Articles", t => t.Article_ArticleID, cascadeDelete: true)
+                .ForeignKey("dbo.ArticleTags", t => t.ArticleTag_ArticleTagID, cascadeDelete: true)
+                .Index(t => t.Article_ArticleID)
+                .Index(t => t.ArticleTag_ArticleTagID);
+            
+            this.CreateTable(
+                "dbo.GameTagGames",
+                c => new
+                    {
+                        GameTag_GameTagID = c.Int(nullable: false),
+                        Game_GameID = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.GameTag_GameTagID, t.Game_GameID })
+                .ForeignKey("dbo.GameTags", t => t.GameTag_GameTagID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.Game_GameID, cascadeDelete: true)
+                .Index(t => t.GameTag_GameTagID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.GenreGames",
+                c => new
+                    {
+                        Genre_GenreID = c.Int(nullable: false),
+                        Game_GameID = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.Genre_GenreID, t.Game_GameID })
+                .ForeignKey("dbo.Genres", t => t.Genre_GenreID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.Game_GameID, cascadeDelete: true)
+                .Index(t => t.Genre_GenreID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.PlatformGames",
+                c => new
+                    {
+                        Platform_PlatformID = c.Int(nullable: false),
+                        Game_GameID = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.Platform_PlatformID, t.Game_GameID })
+                .ForeignKey("dbo.Platforms", t => t.Platform_PlatformID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.Game_GameID, cascadeDelete: true)
+                .Index(t => t.Platform_PlatformID)
+                .Index(t => t.Game_GameID);
+            
+            this.CreateTable(
+                "dbo.RatingApplicationUsers",
+                c => new
+                    {
+                        Rating_RatingID = c.Int(nullable: false),
+                        ApplicationUser_Id = c.String(nullable: false, maxLength: 128),
+                    })
+                .PrimaryKey(t => new { t.Rating_RatingID, t.ApplicationUser_Id })
+                .ForeignKey("dbo.Ratings", t => t.Rating_RatingID, cascadeDelete: true)
+                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id, cascadeDelete: true)
+                .Index(t => t.Rating_RatingID)
+                .Index(t => t.ApplicationUser_Id);
+            
+            this.CreateTable(
+                "dbo.GameGames",
+                c => new
+                    {
+                        Game_GameID = c.Int(nullable: false),
+                        Game_GameID1 = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.Game_GameID, t.Game_GameID1 })
+                .ForeignKey("dbo.Games", t => t.Game_GameID)
+                .ForeignKey("dbo.Games", t => t.Game_GameID1)
+                .Index(t => t.Game_GameID)
+                .Index(t => t.Game_GameID1);
+            
+            this.CreateTable(
+                "dbo.ApplicationUserApplicationUsers",
+                c => new
+                    {
+                        ApplicationUser_Id = c.String(nullable: false, maxLength: 128),
+                        ApplicationUser_Id1 = c.String(nullable: false, maxLength: 128),
+                    })
+                .PrimaryKey(t => new { t.ApplicationUser_Id, t.ApplicationUser_Id1 })
+                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id)
+                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id1)
+                .Index(t => t.ApplicationUser_Id)
+                .Index(t => t.ApplicationUser_Id1);
+            
+            this.CreateTable(
+                "dbo.ArticleApplicationUsers",
+                c => new
+                    {
+                        Article_ArticleID = c.Int(nullable: false),
+                        ApplicationUser_Id = c.String(nullable: false, maxLength: 128),
+                    })
+                .PrimaryKey(t => new { t.Article_ArticleID, t.ApplicationUser_Id })
+                .ForeignKey("dbo.Articles", t => t.Article_ArticleID, cascadeDelete: true)
+                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id, cascadeDelete: true)
+                .Index(t => t.Article_ArticleID)
+                .Index(t => t.ApplicationUser_Id);
+            
+            this.CreateTable(
+                "dbo.ArticleGames",
+                c => new
+                    {
+                        Article_ArticleID = c.Int(nullable: false),
+                        Game_GameID = c.Int(nullable: false),
+                    })
+                .PrimaryKey(t => new { t.Article_ArticleID, t.Game_GameID })
+                .ForeignKey("dbo.Articles", t => t.Article_ArticleID, cascadeDelete: true)
+                .ForeignKey("dbo.Games", t => t.Game_GameID, cascadeDelete: true)
+                .Index(t => t.Article_ArticleID)
+                .Index(t => t.Game_GameID);
+            
+        }
+        
         public override void Down()
         {
             this.DropForeignKey("dbo.AspNetUserRoles", "RoleId", "dbo.AspNetRoles");

@@ -7,7 +7,6 @@ using ZenmeTix.Models;
 using ZenmeTix.Utilities;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using System.IO;
 
 namespace ZenmeTix.Controllers

@@ -6,8 +6,6 @@ using System.Web.Mvc;
 using ZenmeTix.Models;
 using Microsoft.AspNet.Identity.EntityFramework;
 using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
 using System.Data.Entity;
 using Welteza.Utilities;
 

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="ZenmeTix.MvcApplication" Language="C#" %>
