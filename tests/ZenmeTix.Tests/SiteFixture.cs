@@ -23,37 +23,54 @@ namespace ZenmeTix.Tests
 
         public SiteFixture()
         {
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "run.sh")))
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            SiteDirectory = Path.Combine(root, "src");
+            SiteDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "src"));
             DataDirectory = Path.Combine(Path.GetTempPath(), "zenmetix-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDirectory);
 
+            site = Start(out int port);
+            Port = port;
+        }
+
+        private static string ThisFile([System.Runtime.CompilerServices.CallerFilePath] string path = "")
+        {
+            return path;
+        }
+
+        /// <summary>
+        /// Další běh webu nad stejnou databází, na volném portu
+        /// </summary>
+        public Process Start(out int port)
+        {
             var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            var start = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "run.sh") + "\"") { UseShellExecute = false };
-            start.EnvironmentVariables["PORT"] = Port.ToString();
+            var start = new ProcessStartInfo("bash", "\"" + Path.Combine(Path.GetDirectoryName(SiteDirectory), "run.sh") + "\"") { UseShellExecute = false };
+            start.EnvironmentVariables["PORT"] = port.ToString();
             start.EnvironmentVariables["ZENMETIX_DATA"] = DataDirectory;
-            site = Process.Start(start);
+            var process = Process.Start(start);
 
-            using (var client = NewClient())
+            using (var client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + port) })
             {
                 var deadline = DateTime.Now.AddMinutes(5);
                 while (true)
                 {
                     try
                     {
-                        if ((int)client.GetAsync("/Error/NotFound").Result.StatusCode == 404) break;
+                        if ((int)client.GetAsync("/Error/NotFound").Result.StatusCode == 404) return process;
                     }
                     catch (AggregateException) { }
-                    if (site.HasExited || DateTime.Now > deadline) throw new Exception("Web se nespustil.");
+                    if (process.HasExited || DateTime.Now > deadline) throw new Exception("Web se nespustil.");
                     Thread.Sleep(500);
                 }
             }
+        }
+
+        public static void Stop(Process process)
+        {
+            Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+            process.WaitForExit(30000);
         }
 
         /// <summary>
@@ -65,10 +82,53 @@ namespace ZenmeTix.Tests
             return new HttpClient(handler) { BaseAddress = new Uri(BaseUrl), Timeout = TimeSpan.FromMinutes(3) };
         }
 
+        /// <summary>
+        /// Přihlášený klient
+        /// </summary>
+        public HttpClient SignIn(string userName, string password)
+        {
+            var client = NewClient();
+            var response = client.Post("/Account/Login", "UserName", userName, "Password", password);
+            if ((int)response.StatusCode != 302) throw new Exception("Přihlášení " + userName + " selhalo.");
+            return client;
+        }
+
+        /// <summary>
+        /// Nově registrovaný a přihlášený uživatel
+        /// </summary>
+        public HttpClient Register(string userName)
+        {
+            var client = NewClient();
+            var response = client.Post("/Account/Register", "UserName", userName, "Email", userName + "@example.cz", "Password", "heslo123", "ConfirmPassword", "heslo123");
+            if ((int)response.StatusCode != 302) throw new Exception("Registrace " + userName + " selhala.");
+            return client;
+        }
+
+        /// <summary>
+        /// Správce z výchozích dat (jméno a heslo z Web.config)
+        /// </summary>
+        public HttpClient Admin()
+        {
+            return SignIn("admin", "ZmenTo-123");
+        }
+
+        /// <summary>
+        /// První hodnota dotazu nad databází webu
+        /// </summary>
+        public string Query(string sql)
+        {
+            using (var connection = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(DataDirectory, "ZenmeTix.sqlite")))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = sql;
+                return Convert.ToString(command.ExecuteScalar());
+            }
+        }
+
         public void Dispose()
         {
-            Process.Start("kill", "-TERM " + site.Id).WaitForExit();
-            site.WaitForExit(30000);
+            Stop(site);
             Directory.Delete(DataDirectory, true);
         }
     }
@@ -86,6 +146,19 @@ namespace ZenmeTix.Tests
         public static string Text(this HttpResponseMessage response)
         {
             return response.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>
+        /// Formulář multipart/form-data se souborem v poli fileField
+        /// </summary>
+        public static HttpResponseMessage PostFile(this HttpClient client, string url, string fileField, string fileName, byte[] file, params string[] fields)
+        {
+            var content = new MultipartFormDataContent();
+            for (int i = 0; i < fields.Length; i += 2)
+                content.Add(new StringContent(fields[i + 1]), fields[i]);
+            if (file != null)
+                content.Add(new ByteArrayContent(file), fileField, fileName);
+            return client.PostAsync(url, content).Result;
         }
 
         public static HttpResponseMessage Post(this HttpClient client, string url, params string[] fields)
