@@ -9,7 +9,9 @@ fastcgi_port=$((port + 1000))
 site="$here/src"
 run_dir="$here/.run/$port"
 export ZENMETIX_DATA=${ZENMETIX_DATA:-$site/App_Data}
-mkdir -p "$run_dir" "$ZENMETIX_DATA"
+# Mono překládá stránky do dočasné složky odvozené z cesty webu: každý běh má svou
+export TMPDIR="$run_dir/tmp"
+mkdir -p "$TMPDIR" "$ZENMETIX_DATA"
 
 if [ ! -f "$site/bin/ZenmeTix.dll" ] || [ -n "$(find "$site" "$here/stubs" \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$site/bin/ZenmeTix.dll" -not -path '*/obj/*' | head -n 1)" ]; then
     dotnet build "$site/ZenmeTix.csproj" -nologo -v quiet
