@@ -112,6 +112,8 @@ namespace ZenmeTix.Controllers.Admin
 
 
                 file.SaveAs(Path.Combine(Server.MapPath("~/Content/ImagesDB/Games/"), game.GameID + ".png"));
+                game.hasImage = true;
+                db.SaveChanges();
             }
 
 
