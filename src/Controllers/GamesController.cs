@@ -304,7 +304,7 @@ namespace ZenmeTix.Controllers
             List<Article> returnedItems = game.Articles.Where(i => i.Date_Published.HasValue).OrderByDescending(a => a.Date_Published.Value).Skip(page - 1).Take(articleItemsPerPage).ToList();
 
             ViewBag.Page = page;
-            var totalItems = game.Articles.Count();
+            var totalItems = game.Articles.Count(i => i.Date_Published.HasValue);
             ViewBag.TotalPages = TotalPageCounter.getTotalPages(totalItems, articleItemsPerPage);
             ViewBag.GameID = id;
 

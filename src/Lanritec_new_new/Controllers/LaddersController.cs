@@ -81,7 +81,7 @@ namespace ZenmeTix.Controllers
                     followingOnly.AddRange(applicationUser.Following);
                     followingOnly.Add(applicationUser);
                     users = followingOnly;
-                    totalUsers = applicationUser.Following.Count();
+                    totalUsers = followingOnly.Count;
                 }
                 else if (!string.IsNullOrEmpty(Selection) && Selection.Equals("Sledují mě"))
                 {
@@ -89,7 +89,7 @@ namespace ZenmeTix.Controllers
                     followingOnly.AddRange(applicationUser.FollowedBy);
                     followingOnly.Add(applicationUser);
                     users = followingOnly;
-                    totalUsers = applicationUser.FollowedBy.Count();
+                    totalUsers = followingOnly.Count;
                 }
             }
             if (string.IsNullOrEmpty(Sorting) || Sorting.Equals("Nejbohatší"))
