@@ -99,6 +99,20 @@ namespace ZenmeTix.Tests
         }
 
         [Fact]
+        public void PlatformsFilterTheGamesList()
+        {
+            string a = Game("ag-pl-a"), b = Game("ag-pl-b"), pc = Id("Platforms", "Name", "PC"), xbox = Id("Platforms", "Name", "Xbox One");
+            foreach (var set in new[] { new[] { a, pc }, new[] { a, xbox }, new[] { b, pc }, new[] { a, pc } })
+                Send("ConnectPlatform/" + set[0], "platformID", set[1]);
+            Assert.Contains("Platformy: PC, Xbox One<", site.NewClient().Get("/Games/Game/" + a + "?section=Videa").Text());
+            var list = site.NewClient().Get("/Games?Platform=PC").Text();
+            Assert.True(list.Contains(">ag-pl-a</a>") && list.Contains(">ag-pl-b</a>"));
+            Assert.DoesNotContain(">ag-pl-b</a>", site.NewClient().Get("/Games?Platform=Xbox%20One").Text());
+            admin.Get($"{A}DisConnectPlatform/{a}?platformID={pc}");
+            Assert.DoesNotContain(">ag-pl-a</a>", site.NewClient().Get("/Games?Platform=PC").Text());
+        }
+
+        [Fact]
         public void FirstPlotIsSelected()
         {
             var id = Game("ag-plot");

@@ -318,6 +318,64 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
+        // Platformy ke hře
+        //
+        // GET: /Admin/Games/ConnectPlatform
+        public ActionResult ConnectPlatform(int id = 0)
+        {
+            Game game = db.Games.Find(id);
+            if (game == null)
+                return HttpNotFound();
+
+            return View(game);
+        }
+
+        // POST: /Admin/Games/ConnectPlatform/5
+
+        [HttpPost]
+        public ActionResult ConnectPlatform(int id = 0, int platformID = 0)
+        {
+            Game game = db.Games.Find(id);
+            if (game == null)
+                return HttpNotFound();
+
+            Platform platform = db.Platforms.Find(platformID);
+            if (platform == null)
+                return HttpNotFound();
+
+            if (!game.Platforms.Contains(platform))
+            {
+                game.Platforms.Add(platform);
+                db.SaveChanges();
+            }
+
+            return RedirectToAction("Edit", new { id = id });
+
+        }
+
+        // GET: /Admin/Games/DisConnectPlatform/5
+
+        public ActionResult DisConnectPlatform(int id = 0, int platformID = 0)
+        {
+            Game game = db.Games.Find(id);
+            if (game == null)
+                return HttpNotFound();
+
+            Platform platform = db.Platforms.Find(platformID);
+            if (platform == null)
+                return HttpNotFound();
+
+            if (game.Platforms.Contains(platform))
+            {
+                game.Platforms.Remove(platform);
+                db.SaveChanges();
+            }
+
+            return RedirectToAction("Edit", new { id = id });
+        }
+
+
+
         // Videa ke hře
         //
         // GET: /Admin/Games/ConnectVideo
