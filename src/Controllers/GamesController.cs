@@ -71,7 +71,7 @@ namespace ZenmeTix.Controllers
 
                 if (game_atributes != null)
                 {
-                    foreach (string atribute in game_atributes)
+                    foreach (string atribute in game_atributes.SelectMany(a => a.Split(',')))
                     {
 
                         game_atributes_list.Add(atribute);
@@ -205,7 +205,7 @@ namespace ZenmeTix.Controllers
                     GameID = game.GameID,
                     UserID = loggedUser.Id,
                     Rate = rate,
-                    Commentary = comment,
+                    Commentary = string.IsNullOrWhiteSpace(comment) ? null : comment,
                 };
                 db.Ratings.Add(rating);
                 db.SaveChanges();
@@ -301,10 +301,10 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            List<Article> returnedItems = game.Articles.Where(i => i.Date_Published.HasValue).OrderByDescending(a => a.Date_Published.Value).Skip(page - 1).Take(articleItemsPerPage).ToList();
+            List<Article> returnedItems = game.Articles.Where(i => i.Date_Published != null && i.Date_Published < DateTime.Now).OrderByDescending(a => a.Date_Published.Value).Skip(page - 1).Take(articleItemsPerPage).ToList();
 
             ViewBag.Page = page;
-            var totalItems = game.Articles.Count(i => i.Date_Published.HasValue);
+            var totalItems = game.Articles.Count(i => i.Date_Published != null && i.Date_Published < DateTime.Now);
             ViewBag.TotalPages = TotalPageCounter.getTotalPages(totalItems, articleItemsPerPage);
             ViewBag.GameID = id;
 

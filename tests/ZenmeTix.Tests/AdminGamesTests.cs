@@ -65,7 +65,7 @@ namespace ZenmeTix.Tests
             var id = Game("ag-create");
             Assert.Contains($"(ag-create) <a href=\"{A}Edit/{id}", admin.Get(A).Text());
             Assert.True(File.Exists(Path.Combine(images, "Games", id + ".png")));
-            Assert.Contains("Obr&#225;zek mus&#237; b&#253;t typu PNG.", NewGame("ag-jpg", "g.jpg").Text());
+            Assert.All(new[] { "g.jpg", "obal" }, f => Assert.Contains("Obr&#225;zek mus&#237; b&#253;t typu PNG.", NewGame("ag-jpg", f).Text()));
             Assert.Contains("Toto pole je povinn&#233;.", NewGame("").Text());
         }
 

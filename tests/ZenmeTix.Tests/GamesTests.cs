@@ -34,7 +34,8 @@ namespace ZenmeTix.Tests
             using (var admin = site.Admin())
             {
                 for (int i = 10; i < 31; i++)
-                    Game(admin, "GT filtr " + i, "1901-01-01", "Coop", i == 30 ? "true" : "false");
+                    Game(admin, "GT filtr " + i, "1901-01-01", "Coop", i == 30 ? "true" : "false", "Singleplayer", "true");
+                Game(admin, "GT filtr 09", "1903-01-01");
                 var page = admin.Get("/Games?YearFrom=1901&YearTo=1901").Text();
                 Assert.Contains(">GT filtr 11</a>", page);
                 Assert.DoesNotContain(">GT filtr 10</a>", page);
@@ -45,6 +46,13 @@ namespace ZenmeTix.Tests
                 Assert.Contains("value=\"Coop\" checked", page);
                 Assert.Contains(">GT filtr 30</a>", page);
                 Assert.DoesNotContain(">GT filtr 29</a>", page);
+
+                // dva zaškrtnuté atributy: stránka 2 z pageru je drží oba
+                page = admin.Get("/Games?ShowMore=1&game_atributes=Singleplayer&game_atributes=NotDLC&Sort=A+-%3E+Z").Text();
+                page = admin.Get(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "href=\"([^\"]+page=2)\"").Groups[1].Value)).Text();
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(page, "/Games/Game/"));
+                Assert.Contains(">GT filtr 30</a>", page);
+                Assert.True(page.Contains("value=\"Singleplayer\" checked") && page.Contains("value=\"NotDLC\" checked"));
             }
         }
 
@@ -72,7 +80,8 @@ namespace ZenmeTix.Tests
                 Assert.Equal(404, (int)bob.Get(thumb).StatusCode);
                 Assert.Contains("palců nahoru: 1", site.NewClient().Get(g + Comments).Text());
 
-                bob.Post("/Games/RateGame/" + id, "rate", "2");
+                bob.Post("/Games/RateGame/" + id, "rate", "2", "comment", "");
+                Assert.DoesNotContain("Smazat komentář", bob.Get(g + Comments).Text());
                 Assert.Contains("Vaše hodnocení: 2/5", bob.Get(g + "?section=Videa").Text());
                 bob.Post("/Games/DeleteRate/" + id);
                 page = site.NewClient().Get(g + "?section=Videa").Text();
@@ -86,6 +95,16 @@ namespace ZenmeTix.Tests
                 Assert.Contains("Zatím žádné komentáře.", anna.Get(g + Comments).Text());
                 Assert.Contains("Hru lze komentovat až po vydání.", anna.Get("/Games/Game/" + future + Comments).Text());
                 Assert.Equal(404, (int)anna.Get("/Games/Game/99999").StatusCode);
+
+                // článek naplánovaný do budoucna hra ještě neukazuje
+                using (var admin = site.Admin())
+                {
+                    admin.PostFile("/AdminArticles/Create", "file", "a.png", File.ReadAllBytes(Path.Combine(site.SiteDirectory, "Content/ImagesDB/Games/default.png")), "Title", "GT budouci clanek", "Annotation", "A", "Body", "B");
+                    var article = site.Query("SELECT ArticleID FROM Articles WHERE Title = 'GT budouci clanek'");
+                    admin.Post("/AdminArticles/Publish/" + article, "datetime", "2099-01-01");
+                    admin.Post("/AdminArticles/ConnectGame/" + article, "gameID", id);
+                }
+                Assert.DoesNotContain("GT budouci clanek", anna.Get(g + "?section=%C4%8Cl%C3%A1nky").Text());
             }
         }
 

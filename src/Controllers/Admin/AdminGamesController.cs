@@ -45,7 +45,7 @@ namespace ZenmeTix.Controllers.Admin
                     }
 
                     string[] formats = new string[] { "png" };
-                    string ext = Path.GetExtension(file.FileName).Substring(1);
+                    string ext = Path.GetExtension(file.FileName).TrimStart('.');
 
                     if (!formats.Contains(ext))
                     {
@@ -102,7 +102,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] formats = new string[] { "png" };
-                string ext = Path.GetExtension(file.FileName).Substring(1);
+                string ext = Path.GetExtension(file.FileName).TrimStart('.');
 
                 if (!formats.Contains(ext))
                 {
@@ -512,7 +512,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] formats = new string[] { "jpg" };
-                string ext = Path.GetExtension(file.FileName).Substring(1);
+                string ext = Path.GetExtension(file.FileName).TrimStart('.');
 
                 if (!formats.Contains(ext))
                 {

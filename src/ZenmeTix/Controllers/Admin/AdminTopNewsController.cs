@@ -39,7 +39,7 @@ namespace ZenmeTix.Controllers.Admin
 
                 string[] allowedExtensions = { "png" };
 
-                string ext = Path.GetExtension(file.FileName).Substring(1);
+                string ext = Path.GetExtension(file.FileName).TrimStart('.');
 
                 if (!allowedExtensions.Contains(ext))
                 {
@@ -99,7 +99,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] allowedExtensions = { "png" };
-                string ext = Path.GetExtension(file.FileName).Substring(1);
+                string ext = Path.GetExtension(file.FileName).TrimStart('.');
 
                 if (!allowedExtensions.Contains(ext))
                 {
