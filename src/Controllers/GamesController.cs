@@ -301,10 +301,11 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            List<Article> returnedItems = game.Articles.Where(i => i.Date_Published != null && i.Date_Published < DateTime.Now).OrderByDescending(a => a.Date_Published.Value).Skip(page - 1).Take(articleItemsPerPage).ToList();
+            List<Article> returnedItems = game.Articles.Where(i => i.Date_Published != null && i.Date_Published < DateTime.Now).ToList();
+            var totalItems = returnedItems.Count;
+            returnedItems = returnedItems.OrderByDescending(a => a.Date_Published.Value).Skip(page - 1).Take(articleItemsPerPage).ToList();
 
             ViewBag.Page = page;
-            var totalItems = game.Articles.Count(i => i.Date_Published != null && i.Date_Published < DateTime.Now);
             ViewBag.TotalPages = TotalPageCounter.getTotalPages(totalItems, articleItemsPerPage);
             ViewBag.GameID = id;
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ZenmeTix.Tests
@@ -49,8 +50,8 @@ namespace ZenmeTix.Tests
 
                 // dva zaškrtnuté atributy: stránka 2 z pageru je drží oba
                 page = admin.Get("/Games?ShowMore=1&game_atributes=Singleplayer&game_atributes=NotDLC&Sort=A+-%3E+Z").Text();
-                page = admin.Get(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "href=\"([^\"]+page=2)\"").Groups[1].Value)).Text();
-                Assert.Single(System.Text.RegularExpressions.Regex.Matches(page, "/Games/Game/"));
+                page = admin.Get(System.Net.WebUtility.HtmlDecode(Regex.Match(page, "href=\"([^\"]+page=2)\"").Groups[1].Value)).Text();
+                Assert.Single(Regex.Matches(page, "/Games/Game/"));
                 Assert.Contains(">GT filtr 30</a>", page);
                 Assert.True(page.Contains("value=\"Singleplayer\" checked") && page.Contains("value=\"NotDLC\" checked"));
             }
