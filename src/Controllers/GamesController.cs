@@ -181,6 +181,7 @@ namespace ZenmeTix.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult RateGame(string comment, int rate = -1, int id = 0)
         {
             var loggedUser = manager.FindById(User.Identity.GetUserId());
@@ -231,6 +232,7 @@ namespace ZenmeTix.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteComment(int id = 0)
         {
             var loggedUser = manager.FindById(User.Identity.GetUserId());
@@ -261,6 +263,7 @@ namespace ZenmeTix.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteRate(int id = 0)
         {
             var loggedUser = manager.FindById(User.Identity.GetUserId());
@@ -500,6 +503,8 @@ namespace ZenmeTix.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult AddThumbuperToRating(int id)
         {
             var aRating = db.Ratings.Find(id);

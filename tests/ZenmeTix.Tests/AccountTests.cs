@@ -16,6 +16,12 @@ namespace ZenmeTix.Tests
         public void RegisteredUserSignsInAndOut()
         {
             site.Register("registrovany").Dispose();
+            // přihlášení formulářem z cizí stránky (bez tokenu) neprojde
+            using (var forged = site.NewClient())
+            {
+                forged.PostAsync("/Account/Login", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "UserName", "registrovany" }, { "Password", "heslo123" } })).Wait();
+                Assert.DoesNotContain(">registrovany</a>", forged.Get("/Error/NotFound").Text());
+            }
             using (var client = site.SignIn("registrovany", "heslo123"))
             {
                 Assert.Contains(">registrovany</a>", client.Get("/Error/NotFound").Text());

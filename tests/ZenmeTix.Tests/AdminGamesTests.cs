@@ -41,7 +41,7 @@ namespace ZenmeTix.Tests
         string Edit(string id) => admin.Get(A + "Edit/" + id).Text();
 
         static Dictionary<string, string> Inputs(string page) =>
-            Regex.Matches(page, "name=\"([^\"]+)\" type=\"(?:hidden|text|date)\" value=\"([^\"]*)\"").Cast<Match>()
+            Regex.Matches(page, "name=\"((?!__)[^\"]+)\" type=\"(?:hidden|text|date)\" value=\"([^\"]*)\"").Cast<Match>()
                 .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
 
         void Send(string url, params string[] set)
@@ -56,7 +56,7 @@ namespace ZenmeTix.Tests
         void Unlink(string id)
         {
             foreach (Match l in Regex.Matches(Edit(id), A + "DisConnect[^\"]+"))
-                admin.Get(l.Value);
+                admin.Post(l.Value);
         }
 
         [Fact]
@@ -108,7 +108,11 @@ namespace ZenmeTix.Tests
             var list = site.NewClient().Get("/Games?Platform=PC").Text();
             Assert.True(list.Contains(">ag-pl-a</a>") && list.Contains(">ag-pl-b</a>"));
             Assert.DoesNotContain(">ag-pl-b</a>", site.NewClient().Get("/Games?Platform=Xbox%20One").Text());
+            // odkaz GET ani formulář bez tokenu hru neupraví
             admin.Get($"{A}DisConnectPlatform/{a}?platformID={pc}");
+            admin.PostAsync($"{A}DisConnectPlatform/{a}?platformID={pc}", null).Wait();
+            Assert.Contains(">ag-pl-a</a>", site.NewClient().Get("/Games?Platform=PC").Text());
+            admin.Post($"{A}DisConnectPlatform/{a}?platformID={pc}");
             Assert.DoesNotContain(">ag-pl-a</a>", site.NewClient().Get("/Games?Platform=PC").Text());
         }
 
@@ -121,7 +125,7 @@ namespace ZenmeTix.Tests
             string p1 = Id("Plots", "Text", "ag-plot-1"), p2 = Id("Plots", "Text", "ag-plot-2");
             Assert.Matches($"EditPlot/{p1}\">Upravit</a>\\s*<strong>", Edit(id));
             Send("EditPlot/" + p2, "Text", "ag-plot-2b");
-            admin.Get($"{A}SelectPlot/{p2}?gameID={id}");
+            admin.Post($"{A}SelectPlot/{p2}?gameID={id}");
             Assert.Matches($"ag-plot-2b <a href=\"{A}EditPlot/{p2}\">Upravit</a>\\s*<strong>", Edit(id));
         }
 

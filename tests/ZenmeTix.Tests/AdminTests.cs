@@ -32,9 +32,9 @@ namespace ZenmeTix.Tests
 
         private string Game(string name, string c) => Add("AdminGames", null, "Name", name, "NameCz", name, "PublisherID", c, "DeveloperID", c);
 
-        // odešle formulář stránky se skrytými poli a zadanými poli
+        // odešle formulář stránky se skrytými poli (bez tokenu, ten doplní PostFile) a zadanými poli
         private HttpResponseMessage Submit(string url, params string[] fields) => admin.PostFile(url, "file", "", null,
-            Regex.Matches(admin.Get(url).Text(), "name=\"(\\w+)\" type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>()
+            Regex.Matches(admin.Get(url).Text(), "name=\"((?!__)\\w+)\" type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>()
                 .SelectMany(m => new[] { m.Groups[1].Value, m.Groups[2].Value }).Concat(fields).ToArray());
 
         [Fact]
@@ -62,8 +62,8 @@ namespace ZenmeTix.Tests
             var page = admin.Get(u + "Edit/" + a).Text();
             Assert.Contains("DisConnectTag/" + a + "?tagID=" + t, page);
             Assert.Contains("DisConnectGame/" + a + "?gameID=" + g, page);
-            admin.Get(u + "DisConnectTag/" + a + "?tagID=" + t);
-            admin.Get(u + "DisConnectGame/" + a + "?gameID=" + g);
+            admin.Post(u + "DisConnectTag/" + a + "?tagID=" + t);
+            admin.Post(u + "DisConnectGame/" + a + "?gameID=" + g);
             Assert.DoesNotContain("DisConnect", admin.Get(u + "Edit/" + a).Text());
 
             admin.Post(u + "Delete/" + a);
@@ -125,6 +125,9 @@ namespace ZenmeTix.Tests
                 var edit = "/AdminUsers/Edit/" + Q("Id", "AspNetUsers", "UserName = 'r8user'");
                 Assert.Contains(edit, admin.Get("/AdminUsers").Text());
                 System.Func<string> redirect = () => "" + user.Get("/AdminEvents").Headers.Location;
+                Assert.EndsWith("/Error/AccessDenied", redirect());
+                // formulář z cizí stránky (bez tokenu) role nezmění
+                admin.PostAsync(edit, new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("roles", "Administrator") })).Wait();
                 Assert.EndsWith("/Error/AccessDenied", redirect());
                 admin.Post(edit, "roles", "Administrator");
                 Assert.Contains("value=\"Administrator\" checked=\"checked\"", admin.Get(edit).Text());

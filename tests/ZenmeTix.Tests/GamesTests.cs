@@ -77,8 +77,8 @@ namespace ZenmeTix.Tests
                 var page = bob.Get(g + Comments).Text();
                 var thumb = "/Games/AddThumbuperToRating/" + site.Query("SELECT RatingID FROM Ratings WHERE Commentary = 'GT super'");
                 Assert.Contains(thumb, page);
-                Assert.Equal(200, (int)bob.Get(thumb).StatusCode);
-                Assert.Equal(404, (int)bob.Get(thumb).StatusCode);
+                Assert.Equal(200, (int)bob.Post(thumb).StatusCode);
+                Assert.Equal(404, (int)bob.Post(thumb).StatusCode);
                 Assert.Contains("palců nahoru: 1", site.NewClient().Get(g + Comments).Text());
 
                 bob.Post("/Games/RateGame/" + id, "rate", "2", "comment", "");
@@ -129,7 +129,7 @@ namespace ZenmeTix.Tests
                 Assert.True(page.IndexOf("GT dobr") < page.IndexOf("GT slab"));
                 Assert.DoesNotContain("GT bez", page);
 
-                ota.Get("/Users/DeFriend/" + site.Query("SELECT Id FROM AspNetUsers WHERE UserName = 'gt_eva'"));
+                ota.Post("/Users/DeFriend/" + site.Query("SELECT Id FROM AspNetUsers WHERE UserName = 'gt_eva'"));
                 page = ota.Get("/Ladders/Users?Sorting=Nejsledovan%C4%9Bj%C5%A1%C3%AD&Selection=Sleduji").Text();
                 Assert.Contains("Vaše pořadí: 2.", page);
                 Assert.DoesNotContain(">admin</a>", page);

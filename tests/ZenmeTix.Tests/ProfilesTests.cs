@@ -90,13 +90,13 @@ namespace ZenmeTix.Tests
             site.Register("sledovany6");
             var target = "/Users/Profile/" + User("sledovany6");
             var toggle = "/Users/DeFriend/" + User("sledovany6");
-            Assert.Contains("změněno", user.Get(toggle).Text());
+            Assert.Contains("změněno", user.Post(toggle).Text());
             Assert.Contains("Přestat sledovat", user.Get(target).Text());
             Assert.Contains(">profil6</a>", Page(target + "?section=Sledován"));
             var items = new[] { "", "Zaj6", "Obsahy", "Obsah6", "Biografie", "Bio6", "Sleduje", ">sledovany6</a>", "Hodnocení", "Prof6</a>: 4", "Komentáře", "Kom6" };
             for (int i = 0; i < items.Length; i += 2)
                 Assert.Contains(items[i + 1], Page("/Users/Profile/" + id + "?section=" + items[i]));
-            user.Get(toggle);
+            user.Post(toggle);
             Assert.DoesNotContain(">sledovany6</a>", Page("/Users/Profile/" + id + "?section=Sleduje"));
             Assert.Equal(404, Code("/Users/Profile/nikdo"));
         }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -149,11 +151,22 @@ namespace ZenmeTix.Tests
         }
 
         /// <summary>
+        /// Token formulářů (__RequestVerificationToken) pro aktuálního uživatele klienta
+        /// </summary>
+        public static string[] Token(this HttpClient client, string[] fields)
+        {
+            if (Array.IndexOf(fields, "__RequestVerificationToken") >= 0) return fields;
+            var token = Regex.Match(client.Get("/Account/Login").Text(), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            return new[] { "__RequestVerificationToken", token }.Concat(fields).ToArray();
+        }
+
+        /// <summary>
         /// Formulář multipart/form-data se souborem v poli fileField
         /// </summary>
         public static HttpResponseMessage PostFile(this HttpClient client, string url, string fileField, string fileName, byte[] file, params string[] fields)
         {
             var content = new MultipartFormDataContent();
+            fields = client.Token(fields);
             for (int i = 0; i < fields.Length; i += 2)
                 content.Add(new StringContent(fields[i + 1]), fields[i]);
             if (file != null)
@@ -164,6 +177,7 @@ namespace ZenmeTix.Tests
         public static HttpResponseMessage Post(this HttpClient client, string url, params string[] fields)
         {
             var values = new List<KeyValuePair<string, string>>();
+            fields = client.Token(fields);
             for (int i = 0; i < fields.Length; i += 2)
                 values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
             return client.PostAsync(url, new FormUrlEncodedContent(values)).Result;

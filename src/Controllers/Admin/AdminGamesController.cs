@@ -32,6 +32,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/Create
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(Game game, HttpPostedFileBase file)
         {
             if (ModelState.IsValid)
@@ -85,6 +86,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/Edit/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(Game game, HttpPostedFileBase file)
         {
             if (ModelState.IsValid)
@@ -139,6 +141,7 @@ namespace ZenmeTix.Controllers.Admin
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectGame(int id = 0, int gameID = 0)
         {
             Game game = db.Games.Find(id);
@@ -166,6 +169,8 @@ namespace ZenmeTix.Controllers.Admin
         }
 
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectGame(int id = 0, int gameID = 0)
         {
             Game game = db.Games.Find(id);
@@ -213,6 +218,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectTag
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectTag(int id = 0, int tagID = 0)
         {
             Game game = db.Games.Find(id);
@@ -233,8 +239,10 @@ namespace ZenmeTix.Controllers.Admin
 
         }
 
-        // GET: /Admin/Games/DisConnectTag/5
+        // POST: /Admin/Games/DisConnectTag/5
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectTag(int id = 0, int tagID = 0)
         {
             Game game = db.Games.Find(id);
@@ -275,6 +283,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectGenre/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectGenre(int id = 0, int genreID = 0)
         {
             Game game = db.Games.Find(id);
@@ -295,8 +304,10 @@ namespace ZenmeTix.Controllers.Admin
 
         }
 
-        // GET: /Admin/Games/DisConnectGenre/5
+        // POST: /Admin/Games/DisConnectGenre/5
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectGenre(int id = 0, int genreID = 0)
         {
             Game game = db.Games.Find(id);
@@ -333,6 +344,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectPlatform/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectPlatform(int id = 0, int platformID = 0)
         {
             Game game = db.Games.Find(id);
@@ -353,8 +365,10 @@ namespace ZenmeTix.Controllers.Admin
 
         }
 
-        // GET: /Admin/Games/DisConnectPlatform/5
+        // POST: /Admin/Games/DisConnectPlatform/5
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectPlatform(int id = 0, int platformID = 0)
         {
             Game game = db.Games.Find(id);
@@ -393,6 +407,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectVideo
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectVideo(Video video, int id = 0)
         {
             Game game = db.Games.Find(id);
@@ -417,8 +432,10 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-        // GET: /Admin/Games/DisConnectVideo
+        // POST: /Admin/Games/DisConnectVideo
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectVideo(int id = 0, int gameID = 0)
         {
            
@@ -457,6 +474,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/EditVideo/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EditVideo(Video video, int id = 0)
         {
             Game game = db.Games.Find(id);
@@ -495,6 +513,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectScreenshot
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectScreenshot(Screenshot screenshot, HttpPostedFileBase file, int id = 0)
         {
             Game game = db.Games.Find(id);
@@ -546,8 +565,10 @@ namespace ZenmeTix.Controllers.Admin
             return RedirectToAction("Edit", new { id = id });
         }
 
-        // GET: /Admin/Games/DisConnectScreenshot/5
+        // POST: /Admin/Games/DisConnectScreenshot/5
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectScreenshot(int id = 0, int gameID = 0)
         {
             Game game = db.Games.Find(gameID);
@@ -590,6 +611,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectInteresting
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectInteresting(Interesting interesting)
         {
             Game game = db.Games.Find(interesting.GameID);
@@ -629,6 +651,7 @@ namespace ZenmeTix.Controllers.Admin
 
         // POST: /Admin/Games/EditInteresting
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EditInteresting(Interesting interesting)
         {
             
@@ -646,8 +669,10 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-        // GET: /Admin/Games/DisConnectInteresting/5
+        // POST: /Admin/Games/DisConnectInteresting/5
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectInteresting(int id = 0, int gameID = 0)
         {
             Game game = db.Games.Find(gameID);
@@ -684,6 +709,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /Admin/Games/ConnectPlot
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectPlot(Plot plot)
         {
             Game game = db.Games.Find(plot.GameID);
@@ -733,6 +759,7 @@ namespace ZenmeTix.Controllers.Admin
 
         // POST: /Admin/Games/EditPlot
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EditPlot(Plot plot)
         {
 
@@ -750,8 +777,10 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-        // GET: /Admin/Games/SelectPlot
+        // POST: /Admin/Games/SelectPlot
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult SelectPlot(int id = 0, int gameID = 0)
         {
             Game game = db.Games.Find(gameID);

@@ -22,6 +22,7 @@ namespace ZenmeTix.Controllers
         //
         // POST: /Account/Login
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Login(LoginViewModel model, string returnUrl)
         {
             if (ModelState.IsValid)
@@ -51,6 +52,7 @@ namespace ZenmeTix.Controllers
         //
         // POST: /Account/Register
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Register(RegisterViewModel model)
         {
             if (ModelState.IsValid)
@@ -72,6 +74,7 @@ namespace ZenmeTix.Controllers
         //
         // POST: /Account/LogOff
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult LogOff()
         {
             FormsAuthentication.SignOut();

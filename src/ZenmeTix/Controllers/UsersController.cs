@@ -179,7 +179,9 @@ namespace ZenmeTix.Controllers
             return PartialView(ratings);
         }
 
-        // GET: Users/DeFriend
+        // POST: Users/DeFriend
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeFriend(string id)
         {
             ApplicationUser loggedUser = db.Users.Find(User.Identity.GetUserId());
@@ -224,6 +226,7 @@ namespace ZenmeTix.Controllers
 
         // POST: Users/EditProfile
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EditProfile(EditProfileViewModel model)
         {
             ApplicationUser editUser = db.Users.Find(User.Identity.GetUserId());

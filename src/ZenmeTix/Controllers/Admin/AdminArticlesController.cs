@@ -38,6 +38,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticles/Create
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(Article article, HttpPostedFileBase file, int ReviewOfGameID = 0)
         {
             if (ModelState.IsValid && file != null)
@@ -104,6 +105,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticles/Edit/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(Article article, HttpPostedFileBase file)
         {
 
@@ -164,6 +166,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticles/Delete/5
 
         [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
 
@@ -213,6 +216,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticles/Publish/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [CustomAuthorize(Roles = "Publisher")]
         public ActionResult Publish(DateTime? datetime, int id = 0)
         {
@@ -260,6 +264,7 @@ namespace ZenmeTix.Controllers.Admin
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectTag(int id = 0, int tagID = 0)
         {
             Article article = db.Articles.Find(id);
@@ -283,6 +288,8 @@ namespace ZenmeTix.Controllers.Admin
             return RedirectToAction("Edit", new { id = id });
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectTag(int id = 0, int tagID = 0)
         {
             Article article = db.Articles.Find(id);
@@ -317,6 +324,7 @@ namespace ZenmeTix.Controllers.Admin
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConnectGame(int id = 0, int gameID = 0)
         {
             Article article = db.Articles.Find(id);
@@ -340,6 +348,8 @@ namespace ZenmeTix.Controllers.Admin
             return RedirectToAction("Edit", new { id = id });
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DisConnectGame(int id = 0, int gameID = 0)
         {
             Article article = db.Articles.Find(id);

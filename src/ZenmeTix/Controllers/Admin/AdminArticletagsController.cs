@@ -35,6 +35,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticletags/Create
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(ArticleTag e)
         {
             bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(e.Name)).Count().Equals(0);
@@ -67,6 +68,7 @@ namespace ZenmeTix.Controllers.Admin
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(ArticleTag e)
         {
 
@@ -99,6 +101,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminArticletags/Delete/5
 
         [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
             ArticleTag e = db.ArticleTags.Find(id);

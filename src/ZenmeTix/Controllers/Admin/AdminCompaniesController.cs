@@ -33,6 +33,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/Create
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(Company company, HttpPostedFileBase file)
         {
             bool edited = db.Companies.Where(a => a.Name.Equals(company.Name)).Count() == 0;
@@ -103,6 +104,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/Edit/5
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(Company company, HttpPostedFileBase file)
         {
             if (ModelState.IsValid)
@@ -162,6 +164,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/Delete/5
         [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
             Company company = db.Companies.Find(id);
@@ -205,6 +208,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/CreateBiographer
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult CreateBiographer(Biographer bio)
         {
             if (ModelState.IsValid)
@@ -232,6 +236,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/EditBiographer/5
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EditBiographer(Biographer bio)
         {
             if (ModelState.IsValid)
@@ -259,6 +264,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Companies/DeleteBiographer/5
         [HttpPost, ActionName("DeleteBiographer")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteBiographerConfirmed(int id = 0)
         {
             Biographer bio = db.Biographers.Find(id);

@@ -31,6 +31,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Events/Create
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(Event e)
         {
             if (ModelState.IsValid)
@@ -60,6 +61,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Events/Edit/5
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(Event e)
         {
             if (ModelState.IsValid)
@@ -88,6 +90,7 @@ namespace ZenmeTix.Controllers.Admin
         //
         // POST: /Admin/Events/Delete/5
         [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
             Event e = db.Events.Find(id);

@@ -27,6 +27,7 @@ namespace ZenmeTix.Controllers.Admin
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Create(TopNews topNews, HttpPostedFileBase file)
         {
             if (ModelState.IsValid && file != null)
@@ -82,6 +83,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminTopnews/Edit/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(TopNews topNews, HttpPostedFileBase file)
         {
             if (ModelState.IsValid)
@@ -134,6 +136,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminTopnews/Delete/5
 
         [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
             TopNews topnews = db.TopNews.Find(id);

@@ -50,6 +50,7 @@ namespace ZenmeTix.Controllers.Admin
         // POST: /AdminUsers/Edit/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(string id, string[] roles)
         {
             ApplicationUser user = db.Users.Find(id);
