@@ -79,6 +79,11 @@ namespace ZenmeTix.Tests
             before["Name"] = "ag-edited";
             Assert.Equal(before, Inputs(Edit(id)));
             Assert.StartsWith("2020-01-02 03:04:05", site.Query("SELECT '' || DateCreated FROM Games WHERE GameID = " + id));
+            // prázdné povinné pole s platným obrázkem: formulář s chybou, obrázek se neuloží
+            var fields = Inputs(Edit(id));
+            fields["Name"] = "";
+            Assert.Contains("Toto pole je povinn&#233;.", admin.PostFile(A + "Edit/" + id, "file", "n.png", png, fields.SelectMany(f => new[] { f.Key, f.Value }).Concat(new[] { "PublisherID", company, "DeveloperID", company }).ToArray()).Text());
+            Assert.Equal("False", site.Query("SELECT hasImage FROM Games WHERE GameID = " + id));
             // nový obrázek při úpravě: hra ho pak ukazuje
             admin.PostFile(A + "Edit/" + id, "file", "n.png", png, Inputs(Edit(id)).SelectMany(f => new[] { f.Key, f.Value }).Concat(new[] { "PublisherID", company, "DeveloperID", company }).ToArray());
             Assert.Equal("True", site.Query("SELECT hasImage FROM Games WHERE GameID = " + id));
@@ -133,6 +138,7 @@ namespace ZenmeTix.Tests
         public void VideosInterestingsAndScreenshots()
         {
             var id = Game("ag-sections");
+            Assert.Contains("Toto pole je povinn&#233;.", admin.Post(A + "ConnectVideo/" + id, "Title", "ag-video").Text());
             Send("ConnectVideo/" + id, "Title", "ag-video", "Link", "http://video.cz/1");
             Send($"EditVideo/{Id("Videos", "Title", "ag-video")}?gameID={id}", "Title", "ag-video2");
             Send("ConnectInteresting/" + id, "Text", "ag-int");

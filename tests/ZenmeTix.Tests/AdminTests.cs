@@ -33,9 +33,14 @@ namespace ZenmeTix.Tests
         private string Game(string name, string c) => Add("AdminGames", null, "Name", name, "NameCz", name, "PublisherID", c, "DeveloperID", c);
 
         // odešle formulář stránky se skrytými poli (bez tokenu, ten doplní PostFile) a zadanými poli
-        private HttpResponseMessage Submit(string url, params string[] fields) => admin.PostFile(url, "file", "", null,
-            Regex.Matches(admin.Get(url).Text(), "name=\"((?!__)\\w+)\" type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>()
-                .SelectMany(m => new[] { m.Groups[1].Value, m.Groups[2].Value }).Concat(fields).ToArray());
+        private HttpResponseMessage Submit(string url, params string[] fields) => admin.PostFile(url, "file", "", null, Hidden(url).Concat(fields).ToArray());
+
+        private string[] Hidden(string url) => Regex.Matches(admin.Get(url).Text(), "name=\"((?!__)\\w+)\" type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>()
+            .SelectMany(m => new[] { m.Groups[1].Value, m.Groups[2].Value }).ToArray();
+
+        // úprava s prázdným povinným polem a platným obrázkem vrátí formulář s chybou
+        private void EmptyFieldWithPicture(string url, string field) =>
+            Assert.Contains("Toto pole je povinn&#233;.", admin.PostFile(url, "file", "f.png", Png, Hidden(url).Concat(new[] { field, "" }).ToArray()).Text());
 
         [Fact]
         public void ArticleIsCreatedPublishedTaggedAndDeleted()
@@ -51,6 +56,7 @@ namespace ZenmeTix.Tests
 
             var publish = u + "Publish/" + a;
             Assert.Contains("k vyd&#225;n&#237; titulek, anotaci a tělo", admin.Post(publish, "datetime", "").Text());
+            EmptyFieldWithPicture(u + "Edit/" + a, "Title");
             Submit(u + "Edit/" + a, "Title", "A8 clanek", "Annotation", "A", "Body", "B");
             admin.Post(publish, "datetime", "24.12.2030 18:30");
             Assert.Contains("24.12.2030 18:30:00", admin.Get(u).Text());
@@ -75,6 +81,7 @@ namespace ZenmeTix.Tests
         public void ArticleTagIsCreatedAndRenamedUniquely()
         {
             var t = Add("AdminArticletags", null, "Name", "B8 tag");
+            Assert.Equal(302, (int)Submit("/AdminArticletags/Edit/" + t, "Name", "B8 tag").StatusCode);
             Submit("/AdminArticletags/Edit/" + t, "Name", "B8 tag2");
             Assert.Contains("B8 tag2 <a", admin.Get("/AdminArticletags").Text());
             Assert.Contains(Unique, admin.Post("/AdminArticletags/Create", "Name", "B8 tag2").Text());
@@ -86,6 +93,7 @@ namespace ZenmeTix.Tests
             var u = "/AdminCompanies/";
             var c = Add("AdminCompanies", Png, "Name", "C8 firma");
             Assert.Contains(Unique, admin.PostFile(u + "Create", "file", "l.png", Png, "Name", "C8 firma").Text());
+            EmptyFieldWithPicture(u + "Edit/" + c, "Name");
             Game("C8 hra", c);
             Assert.Contains("nejdř&#237;v upravte ty hry", admin.Post(u + "Delete/" + c).Text());
             var free = Add("AdminCompanies", Png, "Name", "C8 volna");
@@ -111,6 +119,7 @@ namespace ZenmeTix.Tests
 
             Assert.Contains(NoPicture, admin.PostFile("/AdminTopnews/Create", "file", "", null, "Title", "T8", "Link", "/").Text());
             var n = Add("AdminTopnews", Png, "Title", "T8", "Link", "/");
+            EmptyFieldWithPicture("/AdminTopnews/Edit/" + n, "Title");
             Submit("/AdminTopnews/Edit/" + n, "Title", "T8b", "Link", "/");
             Assert.NotEmpty(Q("1", "TopNews", "Title = 'T8b' AND Date > '2'"));
             admin.Post("/AdminTopnews/Delete/" + n);

@@ -95,7 +95,7 @@ namespace ZenmeTix.Controllers.Admin
                 db.SaveChanges();
             }
 
-            if (file != null)
+            if (ModelState.IsValid && file != null)
             {
                 if (file.ContentLength > (200 * 1024))
                 {
@@ -121,7 +121,7 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-            if (ModelState.IsValid || file != null)
+            if (ModelState.IsValid)
             {
                 return RedirectToAction("Index");
             }
@@ -424,9 +424,12 @@ namespace ZenmeTix.Controllers.Admin
                     game.Videos.Add(video);
                     db.SaveChanges();
                 }
+
+                return RedirectToAction("Edit", new { id = id });
             }
 
-            return RedirectToAction("Edit", new { id = id });
+            ViewBag.Game = game;
+            return View(video);
 
         }
 

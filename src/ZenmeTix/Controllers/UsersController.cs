@@ -258,7 +258,7 @@ namespace ZenmeTix.Controllers
 			  if (model.File.ContentLength > (250*1024) + (25*1024)) //tolerance 25 kB
 			  {
 				ModelState.AddModelError("file", "Obrázek musí mít maximálně 250 KB");
-				return PartialView();
+				return PartialView(model);
 			  }
 
 			  string[] formats = new string[] { "png" };
@@ -266,7 +266,7 @@ namespace ZenmeTix.Controllers
 			  if (!formats.Contains(imageFormat))
 			  {
 				ModelState.AddModelError("file", "Obrázek musí být typu PNG.");
-				return PartialView();
+				return PartialView(model);
 			  }
 
 			  model.File.SaveAs(Path.Combine(Server.MapPath("~/Content/ImagesDB/Users/"), editUser.Id + ".png"));

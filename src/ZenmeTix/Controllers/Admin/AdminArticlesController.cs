@@ -117,7 +117,7 @@ namespace ZenmeTix.Controllers.Admin
                 
             }
 
-            if(file != null)
+            if(ModelState.IsValid && file != null)
             {
                 if (file.ContentLength > 179200)
                 {
@@ -141,7 +141,7 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-            if (ModelState.IsValid || file != null)
+            if (ModelState.IsValid)
             {
                 return RedirectToAction("Index");
             }

@@ -72,7 +72,7 @@ namespace ZenmeTix.Controllers.Admin
         public ActionResult Edit(ArticleTag e)
         {
 
-            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(e.Name)).Count().Equals(0);
+            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(e.Name) && a.ArticleTagID != e.ArticleTagID).Count().Equals(0);
 
             if (ModelState.IsValid && UniqueName)
             {

@@ -114,7 +114,7 @@ namespace ZenmeTix.Controllers.Admin
             }
 
             //validace vstupu
-            if (file != null)
+            if (ModelState.IsValid && file != null)
             {
                 if (file.ContentLength > 179200)
                 {
@@ -140,7 +140,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
             }
 
-            if (ModelState.IsValid || file != null)
+            if (ModelState.IsValid)
             {
                 return RedirectToAction("Index");
             }

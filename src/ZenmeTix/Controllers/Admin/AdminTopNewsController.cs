@@ -92,7 +92,7 @@ namespace ZenmeTix.Controllers.Admin
                 db.SaveChanges();
             }
 
-            if (file != null)
+            if (ModelState.IsValid && file != null)
             {
                 if (file.ContentLength > 281600)
                 {
@@ -112,7 +112,7 @@ namespace ZenmeTix.Controllers.Admin
 
             }
 
-            if(ModelState.IsValid || file != null)
+            if(ModelState.IsValid)
             {
                 return RedirectToAction("Index");
             }
