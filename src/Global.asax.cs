@@ -42,10 +42,13 @@ namespace ZenmeTix
             if (!(User?.Identity is FormsIdentity) || !User.Identity.IsAuthenticated)
                 return;
 
-            var manager = new UserManager<ApplicationUser>(new UserStore<ApplicationUser>(new ApplicationDbContext()));
-            var user = manager.FindById(User.Identity.Name);
-            if (user != null)
-                Context.User = Thread.CurrentPrincipal = new ClaimsPrincipal(user.GenerateUserIdentityAsync(manager).Result);
+            using (var context = new ApplicationDbContext())
+            {
+                var manager = new UserManager<ApplicationUser>(new UserStore<ApplicationUser>(context));
+                var user = manager.FindById(User.Identity.Name);
+                if (user != null)
+                    Context.User = Thread.CurrentPrincipal = new ClaimsPrincipal(user.GenerateUserIdentityAsync(manager).Result);
+            }
         }
 
         protected void Application_Error()

@@ -32,22 +32,22 @@ namespace ZenmeTix.Controllers
             List<Game> returnedGames = db.Games.ToList();
             var showMore = !string.IsNullOrEmpty(ShowMore);
 
-            ViewBag.Platform = new SelectList(db.Platforms.OrderBy(a => a.Name).Select(b => b.Name).Distinct());
-            ViewBag.Genre = new SelectList(db.Genres.OrderBy(a => a.Name).Select(b => b.Name).Distinct());
+            ViewBag.Platform = new SelectList(db.Platforms.Select(b => b.Name).Distinct().OrderBy(n => n));
+            ViewBag.Genre = new SelectList(db.Genres.Select(b => b.Name).Distinct().OrderBy(n => n));
             ViewBag.YearFrom = new SelectList(Enumerable.Range(1900, DateTime.Now.Year - 1900 + 1).Reverse());
             ViewBag.YearTo = new SelectList(Enumerable.Range(1900, DateTime.Now.Year - 1900 + 1).Reverse());
             ViewBag.Sort = new SelectList(new List<String> { "Nejnovější", "Nejstarší", "Nejlepší", "Nejhorší", "A -> Z", "Z -> A", "Čas vydání" });
-            ViewBag.Developer = new SelectList(db.Companies.Where(a => a.GamesDeveloped.Count > 0).OrderBy( c => c.Name).Select(b => b.Name).Distinct());
-            ViewBag.Publisher = new SelectList(db.Companies.Where(a => a.GamesPublished.Count > 0).OrderBy( c => c.Name).Select(b => b.Name).Distinct());
+            ViewBag.Developer = new SelectList(db.Companies.Where(a => a.GamesDeveloped.Count > 0).Select(b => b.Name).Distinct().OrderBy(n => n));
+            ViewBag.Publisher = new SelectList(db.Companies.Where(a => a.GamesPublished.Count > 0).Select(b => b.Name).Distinct().OrderBy(n => n));
 
             if (!string.IsNullOrEmpty(Platform))
             {
-                int pID = db.Platforms.Where(a => a.Name.Equals(Platform)).First().PlatformID;
+                int pID = db.Platforms.Where(a => a.Name.Equals(Platform)).Select(a => a.PlatformID).FirstOrDefault();
                 returnedGames = returnedGames.Where(s => s.Platforms.Any(p => p.PlatformID == pID)).ToList();
             }
             if (!string.IsNullOrEmpty(Genre))
             {
-                int gID = db.Genres.Where(a => a.Name.Equals(Genre)).First().GenreID;
+                int gID = db.Genres.Where(a => a.Name.Equals(Genre)).Select(a => a.GenreID).FirstOrDefault();
                 returnedGames = returnedGames.Where(s => s.Genres.Any(a => a.GenreID == gID)).ToList();
             }
             if (YearFrom.HasValue) { returnedGames = returnedGames.Where(s => s.DatePublishing.HasValue && !(s.DatePublishing.Value.Year < YearFrom.Value)).ToList(); }
@@ -59,13 +59,13 @@ namespace ZenmeTix.Controllers
             {
                 if (!string.IsNullOrEmpty(Developer))
                 {
-                    int dID = db.Companies.Where(a => a.Name.Equals(Developer)).First().CompanyID;
+                    int dID = db.Companies.Where(a => a.Name.Equals(Developer)).Select(a => a.CompanyID).FirstOrDefault();
                     returnedGames = returnedGames.Where(s => s.Developer.CompanyID == dID).ToList();
                 }
 
                 if (!string.IsNullOrEmpty(Publisher))
                 {
-                    int pID = db.Companies.Where(a => a.Name.Equals(Publisher)).First().CompanyID;
+                    int pID = db.Companies.Where(a => a.Name.Equals(Publisher)).Select(a => a.CompanyID).FirstOrDefault();
                     returnedGames = returnedGames.Where(s => s.Publisher.CompanyID == pID).ToList();
                 }
 
@@ -184,6 +184,9 @@ namespace ZenmeTix.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult RateGame(string comment, int rate = -1, int id = 0)
         {
+            // hodnocení mimo 1-5 se nebere (-1 = nehodnoceno), komentář ano
+            if (rate < 1 || rate > 5) rate = -1;
+
             var loggedUser = manager.FindById(User.Identity.GetUserId());
 
             if (loggedUser == null)
@@ -518,6 +521,13 @@ namespace ZenmeTix.Controllers
             db.SaveChanges();
 
             return View();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -124,9 +124,10 @@ namespace ZenmeTix.Migrations
                     })
                 .PrimaryKey(t => t.GameID)
                 .ForeignKey("dbo.AgeRestrictions", t => t.AgeRestrictionID)
-                .ForeignKey("dbo.Companies", t => t.DeveloperID, cascadeDelete: true)
+                // firmy bez kaskády: SQL Server nedovolí dvě kaskádové cesty z Companies do Games
+                .ForeignKey("dbo.Companies", t => t.DeveloperID)
                 .ForeignKey("dbo.Games", t => t.DLCOfGameID)
-                .ForeignKey("dbo.Companies", t => t.PublisherID, cascadeDelete: true)
+                .ForeignKey("dbo.Companies", t => t.PublisherID)
                 .ForeignKey("dbo.Plots", t => t.SelectedPlot_PlotID)
                 .Index(t => t.AgeRestrictionID)
                 .Index(t => t.PublisherID)
@@ -391,7 +392,8 @@ namespace ZenmeTix.Migrations
                     })
                 .PrimaryKey(t => new { t.Rating_RatingID, t.ApplicationUser_Id })
                 .ForeignKey("dbo.Ratings", t => t.Rating_RatingID, cascadeDelete: true)
-                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id, cascadeDelete: true)
+                // uživatel bez kaskády: k palcům vede kaskáda už přes Ratings
+                .ForeignKey("dbo.AspNetUsers", t => t.ApplicationUser_Id)
                 .Index(t => t.Rating_RatingID)
                 .Index(t => t.ApplicationUser_Id);
             

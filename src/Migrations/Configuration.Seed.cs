@@ -38,7 +38,9 @@ namespace ZenmeTix.Migrations
             if (manager.FindByName(adminName) == null)
             {
                 var admin = new ApplicationUser { UserName = adminName, RealName = adminName };
-                manager.Create(admin, ConfigurationManager.AppSettings["AdminPassword"]);
+                var result = manager.Create(admin, ConfigurationManager.AppSettings["AdminPassword"]);
+                if (!result.Succeeded)
+                    throw new ConfigurationErrorsException("Účet správce nelze vytvořit: " + string.Join(" ", result.Errors));
                 foreach (var role in RoleNames)
                     manager.AddToRole(admin.Id, role);
             }

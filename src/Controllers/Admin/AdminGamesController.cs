@@ -46,7 +46,7 @@ namespace ZenmeTix.Controllers.Admin
                     }
 
                     string[] formats = new string[] { "png" };
-                    string ext = Path.GetExtension(file.FileName).TrimStart('.');
+                    string ext = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                     if (!formats.Contains(ext))
                     {
@@ -104,7 +104,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] formats = new string[] { "png" };
-                string ext = Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                 if (!formats.Contains(ext))
                 {
@@ -534,7 +534,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] formats = new string[] { "jpg" };
-                string ext = Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                 if (!formats.Contains(ext))
                 {
@@ -803,6 +803,13 @@ namespace ZenmeTix.Controllers.Admin
 
             return RedirectToAction("Edit", new { id = gameID });
 
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
 
 

@@ -26,8 +26,8 @@ namespace ZenmeTix.Controllers
 
             //pass to view 
             ViewBag.LoggedUser = applicationUser;
-            ViewBag.Platform = new SelectList(db.Platforms.OrderBy(a => a.Name).Select(b => b.Name).Distinct());
-            ViewBag.Genre = new SelectList(db.Genres.OrderBy(a => a.Name).Select(b => b.Name).Distinct());
+            ViewBag.Platform = new SelectList(db.Platforms.Select(b => b.Name).Distinct().OrderBy(n => n));
+            ViewBag.Genre = new SelectList(db.Genres.Select(b => b.Name).Distinct().OrderBy(n => n));
             ViewBag.YearFrom = new SelectList(Enumerable.Range(1900, DateTime.Now.Year - 1900 + 1).Reverse());
             ViewBag.YearTo = new SelectList(Enumerable.Range(1900, DateTime.Now.Year - 1900 + 1).Reverse());
 
@@ -35,12 +35,12 @@ namespace ZenmeTix.Controllers
             var query = db.Games.Where(i => (i.DatePublishing.HasValue && (i.DatePublishing.Value.CompareTo(DateTime.Now)) < 0) && i.Ratings.Count>0);
             if (!String.IsNullOrEmpty(Platform))
             {
-                int pID = db.Platforms.Where(a => a.Name.Equals(Platform)).First().PlatformID;
+                int pID = db.Platforms.Where(a => a.Name.Equals(Platform)).Select(a => a.PlatformID).FirstOrDefault();
                 query = query.Where(s => s.Platforms.Any(p => p.PlatformID == pID));
             }
             if (!String.IsNullOrEmpty(Genre))
             {
-                int gID = db.Genres.Where(a => a.Name.Equals(Genre)).First().GenreID;
+                int gID = db.Genres.Where(a => a.Name.Equals(Genre)).Select(a => a.GenreID).FirstOrDefault();
                 query = query.Where(s => s.Genres.Any(a => a.GenreID == gID));
             }
             if (YearFrom != null)
@@ -110,6 +110,13 @@ namespace ZenmeTix.Controllers
             ViewBag.TotalPages = ZenmeTix.Utilities.TotalPageCounter.getTotalPages(totalUsers, ITEMS_PER_PAGE);
             ViewBag.ladderUserItemsPerPage = ITEMS_PER_PAGE;
             return View(usersPaginated);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

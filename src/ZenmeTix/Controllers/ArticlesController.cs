@@ -70,5 +70,12 @@ namespace ZenmeTix.Controllers
             articles = articles.OrderByDescending(a => a.Date_Published).Skip((page - 1) * ITEMS_PER_PAGE).Take(ITEMS_PER_PAGE).ToList();
             return View(articles);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

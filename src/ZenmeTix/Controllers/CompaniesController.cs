@@ -69,5 +69,12 @@ namespace ZenmeTix.Controllers
             }
             return View(company);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -279,5 +279,12 @@ namespace ZenmeTix.Controllers
 
             return RedirectToAction("Profile", new { id = editUser.Id });
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

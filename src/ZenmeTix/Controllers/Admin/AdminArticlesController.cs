@@ -50,7 +50,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] dotos = "png".Split(';');
-                string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
                 if (!dotos.Contains(ext))
                 {
                     ModelState.AddModelError("", "Obrázek musí být typu PNG.");
@@ -127,7 +127,7 @@ namespace ZenmeTix.Controllers.Admin
 
 
                 string[] dotos = "png".Split(';');
-                string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
                 if (!dotos.Contains(ext))
                 {
                     ModelState.AddModelError("file", "Obrázek musí být typu PNG.");
@@ -383,6 +383,13 @@ namespace ZenmeTix.Controllers.Admin
                 article.Authors.Add(user);
                 db.SaveChanges();
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
 
     }

@@ -119,5 +119,12 @@ namespace ZenmeTix.Controllers.Admin
 
             return View(e);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -56,7 +56,7 @@ namespace ZenmeTix.Controllers.Admin
                 }else if (file != null)
                 {
                     // Získá příponu z nahraného souboru
-                    var fileExt = Path.GetExtension(file.FileName).TrimStart('.');
+                    var fileExt = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                     // Ověří, zda přípona obsažena v povolených příponách
                     if (!permittedExtensions.Contains(fileExt))
@@ -128,7 +128,7 @@ namespace ZenmeTix.Controllers.Admin
                     string[] permittedExtensions = { "png" };
 
                     // Získá příponu z nahraného souboru
-                    var fileExt = Path.GetExtension(file.FileName).TrimStart('.');
+                    var fileExt = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                     // Ověří, zda přípona obsažena v povolených příponách
                     if (!permittedExtensions.Contains(fileExt))
@@ -282,6 +282,13 @@ namespace ZenmeTix.Controllers.Admin
             }
 
             return View(bio);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace ZenmeTix.Controllers.Admin
 
                 string[] allowedExtensions = { "png" };
 
-                string ext = Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                 if (!allowedExtensions.Contains(ext))
                 {
@@ -101,7 +101,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
                 string[] allowedExtensions = { "png" };
-                string ext = Path.GetExtension(file.FileName).TrimStart('.');
+                string ext = Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
 
                 if (!allowedExtensions.Contains(ext))
                 {
@@ -158,6 +158,13 @@ namespace ZenmeTix.Controllers.Admin
                 return RedirectToAction("Index");
             }
             return View(topnews);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -83,5 +83,12 @@ namespace ZenmeTix.Controllers.Admin
             return RedirectToAction("Index");
 
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                db.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }
