@@ -372,11 +372,11 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            List<Interesting> returnedItems = game.Interestings.OrderByDescending(a => a.Date).Skip((page - 1) * ITEMS_PER_PAGE).Take(ITEMS_PER_PAGE).ToList();
+            List<Interesting> returnedItems = game.Interestings.OrderByDescending(a => a.Date).Skip((page - 1) * interestingItemsPerPage).Take(interestingItemsPerPage).ToList();
 
             ViewBag.Page = page;
             var totalItems = game.Interestings.Count();
-            ViewBag.TotalPages = TotalPageCounter.getTotalPages(totalItems, ITEMS_PER_PAGE);
+            ViewBag.TotalPages = TotalPageCounter.getTotalPages(totalItems, interestingItemsPerPage);
             ViewBag.GameID = id;
 
             return PartialView(returnedItems);

@@ -85,11 +85,11 @@ namespace ZenmeTix.Controllers
                 }
                 else if (!string.IsNullOrEmpty(Selection) && Selection.Equals("Sledují mě"))
                 {
-                    List<ApplicationUser> followingOnly = new List<ApplicationUser>();
-                    followingOnly.AddRange(applicationUser.FollowedBy);
-                    followingOnly.Add(applicationUser);
-                    users = followingOnly;
-                    totalUsers = followingOnly.Count;
+                    List<ApplicationUser> followersOnly = new List<ApplicationUser>();
+                    followersOnly.AddRange(applicationUser.FollowedBy);
+                    followersOnly.Add(applicationUser);
+                    users = followersOnly;
+                    totalUsers = followersOnly.Count;
                 }
             }
             if (string.IsNullOrEmpty(Sorting) || Sorting.Equals("Nejbohatší"))

@@ -49,9 +49,9 @@ namespace ZenmeTix.Controllers.Admin
                     return View(article);
                 }
 
-                string[] dotos = "png".Split(';');
+                string[] formats = "png".Split(';');
                 string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
-                if (!dotos.Contains(ext))
+                if (!formats.Contains(ext))
                 {
                     ModelState.AddModelError("", "Obrázek musí být typu PNG.");
                     return View(article);
@@ -126,9 +126,9 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
 
-                string[] dotos = "png".Split(';');
+                string[] formats = "png".Split(';');
                 string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
-                if (!dotos.Contains(ext))
+                if (!formats.Contains(ext))
                 {
                     ModelState.AddModelError("file", "Obrázek musí být typu PNG.");
                     return View(article);

@@ -36,13 +36,13 @@ namespace ZenmeTix.Controllers.Admin
 
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Create(ArticleTag e)
+        public ActionResult Create(ArticleTag tag)
         {
-            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(e.Name)).Count().Equals(0);
+            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(tag.Name)).Count().Equals(0);
 
             if (ModelState.IsValid && UniqueName)
             {
-                db.ArticleTags.Add(e);
+                db.ArticleTags.Add(tag);
                 db.SaveChanges();
                 return RedirectToAction("Index");
             }
@@ -50,7 +50,7 @@ namespace ZenmeTix.Controllers.Admin
             if (!UniqueName) ModelState.AddModelError("Name", "Název musí být unikátní.");
 
 
-            return View(e);
+            return View(tag);
 
         }
 
@@ -59,29 +59,29 @@ namespace ZenmeTix.Controllers.Admin
 
         public ActionResult Edit(int id = 0)
         {
-            ArticleTag e = db.ArticleTags.Find(id);
-            if (e == null)
+            ArticleTag tag = db.ArticleTags.Find(id);
+            if (tag == null)
             {
                 return HttpNotFound();
             }
-            return View(e);
+            return View(tag);
         }
 
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit(ArticleTag e)
+        public ActionResult Edit(ArticleTag tag)
         {
 
-            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(e.Name) && a.ArticleTagID != e.ArticleTagID).Count().Equals(0);
+            bool UniqueName = db.ArticleTags.Where(a => a.Name.Equals(tag.Name) && a.ArticleTagID != tag.ArticleTagID).Count().Equals(0);
 
             if (ModelState.IsValid && UniqueName)
             {
-                db.Entry(e).State = EntityState.Modified;
+                db.Entry(tag).State = EntityState.Modified;
                 db.SaveChanges();
                 return RedirectToAction("Index");
             }
             if (!UniqueName) ModelState.AddModelError("Name", "Název musí být unikátní.");
-            return View(e);
+            return View(tag);
         }
 
         //
@@ -89,12 +89,12 @@ namespace ZenmeTix.Controllers.Admin
 
         public ActionResult Delete(int id = 0)
         {
-            ArticleTag e = db.ArticleTags.Find(id);
-            if (e == null)
+            ArticleTag tag = db.ArticleTags.Find(id);
+            if (tag == null)
             {
                 return HttpNotFound();
             }
-            return View(e);
+            return View(tag);
         }
 
         //
@@ -104,20 +104,20 @@ namespace ZenmeTix.Controllers.Admin
         [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id = 0)
         {
-            ArticleTag e = db.ArticleTags.Find(id);
-            if (e == null)
+            ArticleTag tag = db.ArticleTags.Find(id);
+            if (tag == null)
             {
                 return HttpNotFound();
             }
 
             if (ModelState.IsValid)
             {
-                db.ArticleTags.Remove(e);
+                db.ArticleTags.Remove(tag);
                 db.SaveChanges();
                 return RedirectToAction("Index");
             }
 
-            return View(e);
+            return View(tag);
         }
 
         protected override void Dispose(bool disposing)

@@ -36,9 +36,9 @@ namespace ZenmeTix.Controllers.Admin
         [ValidateAntiForgeryToken]
         public ActionResult Create(Company company, HttpPostedFileBase file)
         {
-            bool edited = db.Companies.Where(a => a.Name.Equals(company.Name)).Count() == 0;
+            bool uniqueName = db.Companies.Where(a => a.Name.Equals(company.Name)).Count() == 0;
 
-            if (ModelState.IsValid && edited != false)
+            if (ModelState.IsValid && uniqueName)
             {
                 if(file == null)
                 {
@@ -81,7 +81,7 @@ namespace ZenmeTix.Controllers.Admin
             }
             
 
-            if(!edited)
+            if(!uniqueName)
             {
                 ModelState.AddModelError("Name", "Název musí být unikátní.");
             }

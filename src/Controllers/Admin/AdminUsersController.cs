@@ -40,7 +40,7 @@ namespace ZenmeTix.Controllers.Admin
                 var userManager = new UserManager<ApplicationUser>(new UserStore<ApplicationUser>(db));
 
                 ViewBag.isAdmin = userManager.IsInRole(user.Id, "Administrator");
-                ViewBag.isPubli = userManager.IsInRole(user.Id, "Publisher");
+                ViewBag.isPublisher = userManager.IsInRole(user.Id, "Publisher");
                 ViewBag.isSuper = userManager.IsInRole(user.Id, "SuperAdministrator");
                 return View(user);
             }
