@@ -351,7 +351,7 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            List<Video> returnedItems = db.Games.Find(id).Videos.OrderByDescending(a => a.Date).Skip((page - 1) * videoItemsPerPage).Take(videoItemsPerPage).ToList();
+            List<Video> returnedItems = game.Videos.OrderByDescending(a => a.Date).Skip((page - 1) * videoItemsPerPage).Take(videoItemsPerPage).ToList();
 
             ViewBag.Page = page;
             var totalItems = game.Videos.Count();
@@ -487,7 +487,7 @@ namespace ZenmeTix.Controllers
             }
             else
             {
-                game.TotalRating = (int)(total / noOfRatings);
+                game.TotalRating = total / noOfRatings;
             }
 
             db.Entry(game).State = EntityState.Modified;

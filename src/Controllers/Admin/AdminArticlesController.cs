@@ -49,7 +49,7 @@ namespace ZenmeTix.Controllers.Admin
                     return View(article);
                 }
 
-                string[] formats = "png".Split(';');
+                string[] formats = { "png" };
                 string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
                 if (!formats.Contains(ext))
                 {
@@ -126,7 +126,7 @@ namespace ZenmeTix.Controllers.Admin
                 }
 
 
-                string[] formats = "png".Split(';');
+                string[] formats = { "png" };
                 string ext = System.IO.Path.GetExtension(file.FileName).TrimStart('.').ToLowerInvariant();
                 if (!formats.Contains(ext))
                 {

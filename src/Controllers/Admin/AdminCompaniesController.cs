@@ -20,7 +20,7 @@ namespace ZenmeTix.Controllers.Admin
 
         public ActionResult Index()
         {
-            return View(db.Companies.OrderBy(a => (a.DateAdded)).ToList());
+            return View(db.Companies.OrderBy(a => a.DateAdded).ToList());
         }
 
         //

@@ -18,7 +18,7 @@ namespace ZenmeTix.Controllers.Admin
 
         public ActionResult Index()
         {
-            return View(db.Events.OrderByDescending(a => (a.DateAdded)).ToList());
+            return View(db.Events.OrderByDescending(a => a.DateAdded).ToList());
         }
 
         //

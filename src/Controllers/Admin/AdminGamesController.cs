@@ -91,7 +91,7 @@ namespace ZenmeTix.Controllers.Admin
         {
             if (ModelState.IsValid)
             {
-                db.Entry(game).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(game).State = EntityState.Modified;
                 db.SaveChanges();
             }
 
@@ -486,7 +486,7 @@ namespace ZenmeTix.Controllers.Admin
 
             if (ModelState.IsValid)
             {
-                db.Entry(video).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(video).State = EntityState.Modified;
                 db.SaveChanges();
 
                 return RedirectToAction("Edit", new { id = id });
@@ -660,7 +660,7 @@ namespace ZenmeTix.Controllers.Admin
             
             if (ModelState.IsValid)
             {
-                db.Entry(interesting).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(interesting).State = EntityState.Modified;
                 db.SaveChanges();
                 return RedirectToAction("Edit", new { id = interesting.GameID });
             }
@@ -768,7 +768,7 @@ namespace ZenmeTix.Controllers.Admin
 
             if (ModelState.IsValid)
             {
-                db.Entry(plot).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(plot).State = EntityState.Modified;
                 db.SaveChanges();
                 return RedirectToAction("Edit", new { id = plot.GameID });
             }
@@ -797,7 +797,7 @@ namespace ZenmeTix.Controllers.Admin
             if (game.Plots.Contains(plot))
             {
                 game.SelectedPlot = plot;
-                db.Entry(game).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(game).State = EntityState.Modified;
                 db.SaveChanges();
             }
 
