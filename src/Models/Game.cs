@@ -42,8 +42,8 @@ namespace ZenmeTix.Models
         public virtual Company Developer { get; set; }                  // Vývojář - prvek
         public string Homepage { get; set; }                            // Domovská stránka
         public string MinimalHardware { get; set; }                     // Minimální konfigurace
-        public Nullable<int> SelectedPlotID { get; set; }               // Vybraný zápletkář - ID
-        public virtual Plot SelectedPlot { get; set; }                  // Vybraný zápletkář - prvek
+        public Nullable<int> SelectedPlotID { get; set; }               // Vybraná zápletka - ID
+        public virtual Plot SelectedPlot { get; set; }                  // Vybraná zápletka - prvek
         public virtual List<Plot> Plots { get; set; }                   // Zápletky
         public Nullable<int> DLCOfGameID { get; set; }                  // ID hry, které toto DLC patří
         public virtual Game DLCOfGame { get; set; }                     // Hra, které toto DLC patří
@@ -238,7 +238,7 @@ namespace ZenmeTix.Models
         /// Zkrácení názvu
         /// </summary>
         /// <param name="maxLength">Maximální délka</param>
-        /// <returns>Zkrácený název nebo normání (pokud nepřesahuje maximální délku)</returns>
+        /// <returns>Zkrácený název nebo normální (pokud nepřesahuje maximální délku)</returns>
         public string getTruncatedName(int maxLength)
         {
             return (this.Name.Length <= maxLength ? this.Name : this.Name.Substring(0, maxLength) + "...");

@@ -190,7 +190,7 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-        //Další CRUD obržitosti
+        //Další CRUD záležitosti
         //
         // GET: /Admin/Companies/CreateBiographer/5
         public ActionResult CreateBiographer(int id = 0)

@@ -597,7 +597,7 @@ namespace ZenmeTix.Controllers.Admin
 
 
 
-        // Další zajímvosti ke hře
+        // Další zajímavosti ke hře
         //
         // GET: /Admin/Games/ConnectInteresting
         public ActionResult ConnectInteresting(int id = 0)
