@@ -394,24 +394,24 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            ApplicationUser logedUser = manager.FindById(User.Identity.GetUserId());
+            ApplicationUser loggedUser = manager.FindById(User.Identity.GetUserId());
 
             Rating myComment = null;
-            if (logedUser != null)
-                myComment = game.Ratings.Where(a => a.User.Id.Equals(logedUser.Id)).FirstOrDefault();
+            if (loggedUser != null)
+                myComment = game.Ratings.Where(a => a.User.Id.Equals(loggedUser.Id)).FirstOrDefault();
 
             List<Rating> returnedItems = game.Ratings.Where(c => c.Commentary != null && c.Commentary != "").ToList();
             
             int totalItems = returnedItems.Count();
 
-            if (logedUser == null)//not logged
+            if (loggedUser == null)//not logged
             {
                 returnedItems = returnedItems.OrderByDescending(a => a.ThumbsUpers.Count).ToList();
             }
             else
             {
-                List<Rating> followingRatings = returnedItems.Where(a => logedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.Date).ToList();
-                List<Rating> otherRatings = returnedItems.Where(a => !logedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.ThumbsUpers.Count).ToList();
+                List<Rating> followingRatings = returnedItems.Where(a => loggedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.Date).ToList();
+                List<Rating> otherRatings = returnedItems.Where(a => !loggedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.ThumbsUpers.Count).ToList();
 
                 if (myComment != null && myComment.Commentary != null)
                     otherRatings.Remove(myComment);
@@ -450,19 +450,19 @@ namespace ZenmeTix.Controllers
                 return HttpNotFound();
             }
 
-            ApplicationUser logedUser = manager.FindById(User.Identity.GetUserId());
+            ApplicationUser loggedUser = manager.FindById(User.Identity.GetUserId());
 
             List<Rating> returnedItems = game.Ratings.Where(c => c.Rate != -1).ToList();
 
             ViewBag.totalItems = returnedItems.Count();
 
-            if (logedUser == null)//not logged
+            if (loggedUser == null)//not logged
             {
                 returnedItems = returnedItems.OrderByDescending(a => a.ThumbsUpers.Count).ToList();
             }
             else
             {
-                returnedItems = returnedItems.Where(a => logedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.Date).ToList();
+                returnedItems = returnedItems.Where(a => loggedUser.Following.Any(b => b.Id.Equals(a.User.Id))).OrderByDescending(a => a.Date).ToList();
             }
 
             returnedItems = returnedItems.Take(ratesItemsPerPage).ToList();

@@ -89,14 +89,14 @@ namespace ZenmeTix.Controllers
             {
                 return HttpNotFound();
             }
-            var biographer = user.Biographies.OrderByDescending(a => a.Date).Skip((page - 1) * bioItemsPerPage).Take(bioItemsPerPage).ToList();
+            var biographies = user.Biographies.OrderByDescending(a => a.Date).Skip((page - 1) * bioItemsPerPage).Take(bioItemsPerPage).ToList();
 
             ViewBag.Page = page;
 	        int itemsCount = user.Biographies.Count();
             ViewBag.TotalPages = TotalPageCounter.getTotalPages(itemsCount, bioItemsPerPage);
 	        ViewBag.UserID = id;
 
-	        return PartialView(biographer);
+	        return PartialView(biographies);
         }
 
         // GET: Users/Following
